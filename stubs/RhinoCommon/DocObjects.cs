@@ -30,7 +30,7 @@ namespace Rhino.DocObjects
             Geometry = geometry;
         }
 
-        public Guid Id { get; } = Guid.NewGuid();
+        internal Guid Id { get; } = Guid.NewGuid();
 
         public GeometryBase Geometry { get; internal set; }
 

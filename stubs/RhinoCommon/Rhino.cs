@@ -56,7 +56,7 @@ namespace Rhino
     /// </summary>
     public class RhinoDoc
     {
-        public static RhinoDoc ActiveDoc { get; private set; }
+        internal static RhinoDoc ActiveDoc { get; private set; }
 
         public ObjectTable Objects { get; } = new ObjectTable();
 
