@@ -131,15 +131,15 @@ namespace ExportAlias
             opts.WriteSelectedObjectsOnly = true;
             
             //save the selected objects and delete the file when finished
-            if (!doc.WriteFile(filePath, opts))
+            bool written = doc.WriteFile(filePath, opts);
+            // The temporary Breps are deleted whether or not the file was written.
+            for (int delcount = 0; delcount < addedObjIds.Count; delcount++)
+                doc.Objects.Delete(addedObjIds[delcount], true);
+            if (!written)
             {
                 RhinoApp.WriteLine("Cannot write temp file");
                 return Rhino.Commands.Result.Failure;
             }
-            // The temporary Breps are removed only after the file is written; if the write fails,
-            // the method returns before this and they stay in the document.
-            for (int delcount = 0; delcount < addedObjIds.Count; delcount++)
-                doc.Objects.Delete(addedObjIds[delcount], true);
 
             //run the conversion to wire
             string name = "ExportAlias";

@@ -100,15 +100,15 @@ namespace ExportAlias
             opts.SuppressDialogBoxes = true;
             
             //save the whole file and delete it when finished
-            if (!doc.WriteFile(filePath, opts))
+            bool written = doc.WriteFile(filePath, opts);
+            // The temporary Breps are deleted whether or not the file was written.
+            for (int delcount = 0; delcount < addedObjIds.Count; delcount++)
+                doc.Objects.Delete(addedObjIds[delcount], true);
+            if (!written)
             {
                 RhinoApp.WriteLine("Cannot write temp file");
                 return Rhino.Commands.Result.Failure;
             }
-            // The temporary Breps are deleted only after a successful write; an early failure
-            // return leaves them in the document.
-            for (int delcount = 0; delcount < addedObjIds.Count; delcount++)
-                doc.Objects.Delete(addedObjIds[delcount], true);
 
             //run the conversion to wire
             string name = "ExportAlias";
