@@ -101,14 +101,14 @@ namespace ExportAlias
                 }
             }
 
-            ObjectEnumeratorSettings osWires = new ObjectEnumeratorSettings();
-            osWires.ObjectTypeFilter = ObjectType.SubD;
-            osWires.SelectedObjectsFilter = true;
+            ObjectEnumeratorSettings osSubDs = new ObjectEnumeratorSettings();
+            osSubDs.ObjectTypeFilter = ObjectType.SubD;
+            osSubDs.SelectedObjectsFilter = true;
 
             List<Guid> addedObjIds = new List<Guid>();
 
             // Assume that SubD surfaces are to be exported as NURBS surface
-            foreach (RhinoObject o in doc.Objects.GetObjectList(osWires))
+            foreach (RhinoObject o in doc.Objects.GetObjectList(osSubDs))
             {
                 SubD s = o.Geometry as SubD;
                 // Faces are packed and star points are disallowed at extraordinary vertices; the

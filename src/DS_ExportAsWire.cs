@@ -76,13 +76,13 @@ namespace ExportAlias
                 }
             }
 
-            ObjectEnumeratorSettings osWires = new ObjectEnumeratorSettings();
-            osWires.ObjectTypeFilter = ObjectType.SubD;
+            ObjectEnumeratorSettings osSubDs = new ObjectEnumeratorSettings();
+            osSubDs.ObjectTypeFilter = ObjectType.SubD;
 
             List<Guid> addedObjIds = new List<Guid>();
 
             // Assume that SubD surfaces are to be exported as NURBS surface
-            foreach (RhinoObject o in doc.Objects.GetObjectList(osWires))
+            foreach (RhinoObject o in doc.Objects.GetObjectList(osSubDs))
             {
                 SubD s = o.Geometry as SubD;
                 SubDToBrepOptions sub_opts = SubDToBrepOptions.DefaultUnpacked;
